@@ -1,0 +1,104 @@
+using System.Reactive.Linq;
+using GalvoTra.Client.BackupEngine.Models;
+
+namespace GalvoTra.Client.BackupEngine.Services;
+
+public class ProfilesManager
+{
+    private readonly ProfileStorageService _profileStorageService;
+    private readonly object _lockRunners = new();
+    private List<ProfileRunner> _runners;
+
+    public ProfilesManager(ProfileStorageService profileStorageService, IServiceProvider serviceProvider)
+    {
+        _runners = [];
+        _profileStorageService = profileStorageService;
+        foreach (var profile in _profileStorageService.LoadProfiles())
+        {
+            AddRunner(profile, serviceProvider);
+        }
+
+        // The subscription is never disposed, so it lives as long as the storage service.
+        _profileStorageService.Changed.Subscribe(change =>
+        {
+            lock (_lockRunners)
+            {
+                // Only an idle runner is removed; a runner that is still running keeps going and
+                // stays in the list.
+                if (change.Type == ProfileChangeType.Deleted)
+                {
+                    var runner = _runners.FirstOrDefault(x =>
+                        x.ProfileId == change.Profile.Id && x.CurrentStatus == ProfileStatus.Idle);
+                    if (runner != null)
+                    {
+                        _runners.Remove(runner);
+                        runner.Dispose();
+                    }
+                }
+                else if (change.Type == ProfileChangeType.Updated || change.Type == ProfileChangeType.Added)
+                {
+                    // Added and Updated are treated alike: reload an existing runner or create one
+                    // if missing.
+                    var runner = _runners.FirstOrDefault(x => x.ProfileId == change.Profile.Id);
+                    if (runner == null)
+                    {
+                        AddRunner(change.Profile, serviceProvider);
+                    }
+                    else
+                    {
+                        runner.Load(change.Profile);
+                    }
+                }
+            }
+        });
+    }
+
+    /// <summary>
+    /// Defer takes the runner list at subscribe time; runners added later are not included in that
+    /// subscription.
+    /// </summary>
+    public IObservable<ProfileRunInfo> RunInfo => Observable.Defer(() =>
+    {
+        lock (_lockRunners)
+        {
+            return _runners
+                .Select(x => x.RunInfo)
+                .Merge()
+                .Concat(Observable.Never<ProfileRunInfo>());
+        }
+    });
+
+    /// <summary>
+    /// Callers must hold _lockRunners, except in the constructor before the subscription exists.
+    /// </summary>
+    private ProfileRunner AddRunner(ProfileConfig profile, IServiceProvider serviceProvider)
+    {
+        var profileRunner = new ProfileRunner(_profileStorageService, serviceProvider,
+            true);
+        profileRunner.Load(profile);
+        _runners.Add(profileRunner);
+        profileRunner.OnStatusChanged();
+        return profileRunner;
+    }
+
+    public ProfileRunner? FindRunner(string id)
+    {
+        lock (_lockRunners)
+        {
+            return _runners.FirstOrDefault(x => x.ProfileId == id);
+        }
+    }
+
+    internal ProfileRunInfo[] GetInfos()
+    {
+        lock (_lockRunners)
+        {
+            return _runners.Select(x => new ProfileRunInfo
+            {
+                ProfileId = x.ProfileId,
+                Status = x.CurrentStatus,
+                LastErrorMessage = x.LastError?.Message
+            }).ToArray();
+        }
+    }
+}
