@@ -262,6 +262,7 @@ public class GalvoTraHost : IAsyncDisposable
         builder.Services.AddSingleton<ProfilesManager>();
         builder.Services.AddScoped<HostService>();
         builder.Services.AddHostedService<ProfileScheduler>();
+        builder.Services.AddSingleton<IKnownSourceProvider, KnownSourceProvider>();
         // Several IExcludeProvider registrations can coexist; consumers resolving IEnumerable get
         // all of them for the current OS.
         if (OperatingSystem.IsLinux())

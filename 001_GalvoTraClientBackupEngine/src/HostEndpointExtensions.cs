@@ -4,6 +4,7 @@ using System.Text.Json.Serialization.Metadata;
 using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.Mvc;
 using GalvoTra.Client.BackupEngine.Contracts;
+using GalvoTra.Client.BackupEngine.Models;
 
 namespace GalvoTra.Client.BackupEngine;
 

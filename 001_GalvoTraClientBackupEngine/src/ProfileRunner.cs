@@ -1,5 +1,4 @@
 using GalvoTra.Client.BackupEngine.Common.Models;
-using GalvoTra.Client.BackupEngine.Helpers;
 using GalvoTra.Client.BackupEngine.Models;
 using GalvoTra.Client.BackupEngine.Services;
 using Microsoft.Extensions.DependencyInjection;

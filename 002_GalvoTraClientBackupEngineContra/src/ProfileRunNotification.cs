@@ -1,3 +1,5 @@
+using GalvoTra.Client.BackupEngine.Models;
+
 namespace GalvoTra.Client.BackupEngine.Contracts;
 
 /// <summary>

@@ -12,7 +12,7 @@ internal static class SelfUpdateCommand
         var channelOption = new Option<string>("--channel") { DefaultValueFactory = _ => "stable", Description = "Release channel used when no version is specified." };
         var checkOption = new Option<bool>("--check") { Description = "Only check whether an update is available." };
         var noRestartOption = new Option<bool>("--no-restart") { Description = "Do not restart the systemd agent after updating." };
-        var versionArgument = new Argument<string?>("version") { Description = "Release version to install." };
+        var versionArgument = new Argument<string?>("version") { Arity = ArgumentArity.ZeroOrOne, Description = "Release version to install." };
 
         var command = new Command("self-update", "Check for or install a GalvoTra release.");
         command.Add(versionArgument);

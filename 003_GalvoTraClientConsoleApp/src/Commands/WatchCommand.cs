@@ -2,6 +2,7 @@ namespace GalvoTra.Client.ConsoleApp.Commands;
 
 using System.CommandLine;
 using GalvoTra.Client.BackupEngine.Contracts;
+using GalvoTra.Client.BackupEngine.Models;
 using GalvoTra.Client.ConsoleApp.Services;
 using Spectre.Console;
 
@@ -68,10 +69,10 @@ internal static class WatchCommand
             var statusLabel = n.Status switch
             {
                 ProfileStatus.Idle      => "[grey]Idle[/]",
-                ProfileStatus.Starting  => "[yellow]Starting…[/]",
-                ProfileStatus.Running   => "[green]Running[/]",
-                ProfileStatus.Restoring => "[yellow]Restoring…[/]",
-                ProfileStatus.Restored  => "[green]Restoring[/]",
+                ProfileStatus.StartingBackup  => "[yellow]Starting…[/]",
+                ProfileStatus.RunningBackup   => "[green]Running[/]",
+                ProfileStatus.StartingRestore => "[yellow]Restoring…[/]",
+                ProfileStatus.RunningRestore  => "[green]Restoring[/]",
                 _                       => n.Status.ToString()
             };
 

@@ -15,6 +15,7 @@ using System.Text.Json.Serialization.Metadata;
 using System.Threading;
 using System.Threading.Tasks;
 using GalvoTra.Client.BackupEngine.Contracts;
+using GalvoTra.Client.BackupEngine.Models;
 
 namespace GalvoTra.Client.BackupEngine.Common;
 

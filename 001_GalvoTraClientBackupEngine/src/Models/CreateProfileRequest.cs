@@ -2,7 +2,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace GalvoTra.Client.BackupEngine.Models;
 
-public class ProfileCreateModel
+public class CreateProfileRequest
 {
     public string ServerId { get; set; }
     public string Title { get; set; }
