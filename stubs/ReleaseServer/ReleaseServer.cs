@@ -3,10 +3,11 @@
 // computed from the file. Every package counts as a release of every channel.
 // Start: dotnet run stubs/ReleaseServer/ReleaseServer.cs -- <folder> --urls http://127.0.0.1:5090
 #:sdk Microsoft.NET.Sdk.Web
+#:property PublishAot=false
 using System.Security.Cryptography;
 
 var folder = Path.GetFullPath(args[0]);
-var app = WebApplication.CreateSlimBuilder(args).Build();
+var app = WebApplication.CreateSlimBuilder(args[1..]).Build();
 app.MapGet("/manifest", (string? version) =>
 {
     var packages = Directory.GetFiles(folder, "galvotra-*.tar.gz")

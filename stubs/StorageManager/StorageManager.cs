@@ -3,6 +3,7 @@
 // with its Authorization header and body.
 // Start: dotnet run stubs/StorageManager/StorageManager.cs -- --urls http://127.0.0.1:5080
 #:sdk Microsoft.NET.Sdk.Web
+#:property PublishAot=false
 
 var builder = WebApplication.CreateSlimBuilder(args);
 builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
