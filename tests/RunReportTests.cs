@@ -1,7 +1,9 @@
 using GalvoTra.Client.BackupEngine;
 using GalvoTra.Client.BackupEngine.Common.Models;
+using GalvoTra.Client.BackupEngine.Models;
 using GalvoTra.Client.BackupEngine.Services;
 using Microsoft.Extensions.DependencyInjection;
+using ResticCommon.Models;
 using Xunit;
 
 namespace GalvoTra.Tests;
@@ -39,7 +41,7 @@ public class RunReportTests(AgentFixture agent) : IDisposable
     }
 
     [Fact]
-    public async Task A_backup_that_the_storage_manager_refuses_fails()
+    public async Task A_backup_that_the_storage_manager_refuses_fails_and_the_next_one_reports_progress()
     {
         using var runner = NewRunner(AgentFixture.NewSourceFolder("a.txt"));
         agent.StorageManager.StartResult = new AgentStartResultModel { CanRun = false, CorrelationId = "refused" };
@@ -49,6 +51,13 @@ public class RunReportTests(AgentFixture agent) : IDisposable
         var error = await Assert.ThrowsAsync<InvalidOperationException>(() => runner.WaitOperationEndAsync());
         Assert.Equal("Backup non eseguibile: repository sospeso.", error.Message);
         Assert.Null(runner.GetLastSummary());
+
+        agent.StorageManager.StartResult = new AgentStartResultModel { CanRun = true, CorrelationId = "next" };
+        runner.RunBackup();
+        var progress = new List<ProgressModel>();
+        using (runner.Progress.Subscribe(progress.Add, _ => { }))
+            await runner.WaitOperationEndAsync();
+        Assert.Contains(progress, x => x.Backup is BackupSummaryModel);
     }
 
     public void Dispose() => agent.StorageManager.StartResult = new AgentStartResultModel { CanRun = true, CorrelationId = "correlation" };

@@ -22,7 +22,7 @@ namespace GalvoTra.Client.BackupEngine
         private readonly IServiceProvider _serviceProvider;
         private readonly bool _enableProgressReporting;
 
-        private readonly Subject<ProgressModel> _subjectProgress = new();
+        private Subject<ProgressModel> _subjectProgress = new();
         private readonly Subject<ProfileStatus> _subjectStatus = new();
         private readonly Subject<ProfileRunInfo> _subjectRunInfo;
 
@@ -155,6 +155,8 @@ namespace GalvoTra.Client.BackupEngine
 
             _lastError = null;
             _summary = null;
+            // A failed run ends its progress with OnError, so each run gets a subject of its own.
+            _subjectProgress = new();
             _lastBackupMessage = null;
             _lastRestoreMessage = null;
             _lastTotalFiles = -1;
@@ -741,6 +743,7 @@ namespace GalvoTra.Client.BackupEngine
             }
 
             _lastError = null;
+            _subjectProgress = new();
             _lastBackupMessage = null;
             _lastRestoreMessage = null;
 
