@@ -76,6 +76,10 @@ public class AgentApiTests(AgentFixture agent)
 
         var noPassword = await Assert.ThrowsAsync<HttpRequestException>(() => agent.Client.CreateProfileAsync(request));
         Assert.Equal(HttpStatusCode.BadRequest, noPassword.StatusCode);
+
+        var profile = (await agent.CreateProfileAsync("/srv/repo", "/srv/a"))!;
+        var noTarget = await Assert.ThrowsAsync<HttpRequestException>(() => agent.Client.RestoreProfileAsync(profile.Id, new RunRestoreRequest()));
+        Assert.Equal(HttpStatusCode.BadRequest, noTarget.StatusCode);
     }
 
     [Fact]

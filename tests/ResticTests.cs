@@ -68,11 +68,19 @@ public class ResticTests(AgentFixture agent)
     }
 
     [Fact]
-    public async Task A_stopped_backup_is_canceled_and_the_next_one_runs()
+    public async Task Failed_and_stopped_backups_are_recorded_and_the_next_one_runs()
     {
-        var source = AgentFixture.NewSourceFolder("a.txt");
-        var profile = (await agent.CreateProfileAsync(AgentFixture.NewRepository(), source))!;
+        var repository = AgentFixture.NewRepository();
+        var profile = (await agent.Client.CreateProfileAsync(new()
+        {
+            Paths = [AgentFixture.NewSourceFolder("a.txt")], ResticRepository = repository, ResticPassword = "wrong"
+        }))!;
 
+        var failed = await agent.RunAsync(profile.Id, () => agent.Client.RunProfileAsync(profile.Id));
+        Assert.False(failed.IsSuccess || failed.IsCanceled);
+        Assert.Contains("wrong password", failed.ErrorMessage);
+
+        await agent.Client.ReconnectProfileAsync(profile.Id, new ReconnectProfileRequest(repository, AgentFixture.Password));
         var stopped = await agent.RunAsync(profile.Id, async () =>
         {
             await agent.Client.RunProfileAsync(profile.Id);

@@ -10,7 +10,7 @@ using Xunit;
 namespace GalvoTra.Tests;
 
 /// <summary>
-/// galvotra self-update against a release server that offers version 99.0.0.
+/// galvotra self-update against a release server whose newest release is 99.0.0.
 /// </summary>
 public sealed class SelfUpdateTests : IAsyncLifetime
 {
@@ -24,8 +24,8 @@ public sealed class SelfUpdateTests : IAsyncLifetime
         var builder = WebApplication.CreateSlimBuilder();
         builder.WebHost.UseUrls($"http://127.0.0.1:{AgentFixture.FreePort()}");
         _releases = builder.Build();
-        _releases.MapGet("/manifest", () => Results.Json(
-            new ReleaseManifest("99.0.0", "packages/galvotra-99.0.0.tar.gz", _sha256), UpdatesJsonContext.Default.ReleaseManifest));
+        _releases.MapGet("/manifest", (string? version) => Results.Json(
+            new ReleaseManifest(version ?? "99.0.0", "packages/galvotra-99.0.0.tar.gz", _sha256), UpdatesJsonContext.Default.ReleaseManifest));
         _releases.MapGet("/packages/galvotra-99.0.0.tar.gz", () => Results.Bytes(_package));
         _sha256 = Convert.ToHexString(SHA256.HashData(_package));
     }
@@ -64,6 +64,19 @@ public sealed class SelfUpdateTests : IAsyncLifetime
 
         Assert.Equal(0, exitCode);
         Assert.Contains("Selected GalvoTra version: 99.0.0", output);
+        Assert.False(File.Exists(Installed));
+    }
+
+    [Fact]
+    public async Task The_installed_version_and_a_version_given_twice_install_nothing()
+    {
+        var (exitCode, output) = await ConsoleTests.InvokeAsync("self-update", "1.0.0", "--no-restart");
+        Assert.Equal(0, exitCode);
+        Assert.Contains("GalvoTra 1.0.0 is already installed.", output);
+
+        (exitCode, output) = await ConsoleTests.InvokeAsync("self-update", "2.0.0", "--version", "2.0.0");
+        Assert.NotEqual(0, exitCode);
+        Assert.Contains("either as an argument or with --version, not both", output);
         Assert.False(File.Exists(Installed));
     }
 
