@@ -50,6 +50,8 @@ public sealed class AgentFixture : IAsyncLifetime
         Client.Dispose();
         await Host.DisposeAsync();
         await StorageManager.DisposeAsync();
+        if (Directory.Exists(SourcesRoot))
+            Directory.Delete(SourcesRoot, recursive: true);
     }
 
     public static int FreePort()
@@ -58,6 +60,9 @@ public sealed class AgentFixture : IAsyncLifetime
         listener.Start();
         return ((IPEndPoint)listener.LocalEndpoint).Port;
     }
+
+    private static string SourcesRoot =>
+        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".galvotra-tests");
 
     public static string NewRepository()
     {
@@ -72,8 +77,7 @@ public sealed class AgentFixture : IAsyncLifetime
     /// </summary>
     public static string NewSourceFolder(params string[] files)
     {
-        var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
-            ".galvotra-tests", Guid.NewGuid().ToString("N"));
+        var folder = Path.Combine(SourcesRoot, Guid.NewGuid().ToString("N"));
         foreach (var file in files)
         {
             var path = Path.Combine(folder, file);
