@@ -87,7 +87,6 @@ public class AgentApiTests(AgentFixture agent)
     {
         using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(30));
         var changes = new List<ProfileChangeNotification>();
-        var connected = new TaskCompletionSource();
         var watch = Task.Run(async () =>
         {
             await foreach (var change in agent.Client.WatchProfilesChangesAsync(cts.Token))
@@ -104,9 +103,9 @@ public class AgentApiTests(AgentFixture agent)
         await agent.Client.DeleteProfileAsync(profile.Id);
         await watch;
 
-        Assert.Equal([ProfileChangeType.Added, ProfileChangeType.Updated, ProfileChangeType.Deleted],
-            changes.Where(x => x.Profile.Id == profile.Id).Select(x => x.Type));
-        Assert.Equal("changed", changes[1].Profile.Title);
+        var mine = changes.Where(x => x.Profile.Id == profile.Id).ToList();
+        Assert.Equal([ProfileChangeType.Added, ProfileChangeType.Updated, ProfileChangeType.Deleted], mine.Select(x => x.Type));
+        Assert.Equal("changed", mine[1].Profile.Title);
     }
 
     [Fact]

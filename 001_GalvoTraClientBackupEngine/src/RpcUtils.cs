@@ -60,6 +60,11 @@ internal static class RpcMappers
     public static ScheduleDto Map(ScheduleInfo info) => 
         new(info.TimeOfDay, info.TimeoutHours > 0f ? TimeSpan.FromHours(info.TimeoutHours ?? 0f) : null);
 
+    public static ScheduleInfo Map(ScheduleDto dto) =>
+        new() { TimeOfDay = dto.TimeOfDay, TimeoutHours = (float?)dto.TimeoutHours?.TotalHours };
+
+    public static UserSourceInfo Map(SourceInfoDto dto) => new(dto.Name, dto.Path, dto.User);
+
     public static NodeDto Map(NodeModel info) =>
         new(info.Name, info.Path, info.Permissions, info.Type, info.Mode, info.LastModifiedTime, info.CreatedTime,
             info.LastAccessTime, info.Uid, info.Gid, info.Size);

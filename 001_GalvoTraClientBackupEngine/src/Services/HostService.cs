@@ -44,11 +44,7 @@ public class HostService(ProfileStorageService storage, ProfilesManager manager,
         if (request.Excludes != null)
             profile.Excludes = request.Excludes.ToArray();
         if (request.Schedule != null)
-            profile.Schedule = request.Schedule.ConvertAll(x => new ScheduleInfo
-            {
-                TimeOfDay = x.TimeOfDay,
-                TimeoutHours = (float?)x.TimeoutHours?.TotalHours
-            });
+            profile.Schedule = request.Schedule.ConvertAll(RpcMappers.Map);
         storage.SaveProfile(profile);
         return RpcMappers.Map(profile);
     }
@@ -89,7 +85,7 @@ public class HostService(ProfileStorageService storage, ProfilesManager manager,
     public async IAsyncEnumerable<KnownSourceDto> StreamKnownSources(KnownSourcesRequest request,
         [EnumeratorCancellation] CancellationToken cancellationToken)
     {
-        var userSources = (request.UserPaths ?? []).Select(x => new UserSourceInfo(x.Name, x.Path, x.User)).ToArray();
+        var userSources = (request.UserPaths ?? []).Select(RpcMappers.Map).ToArray();
         var channel = Channel.CreateUnbounded<KnownSourceModel>();
         _ = knownSourceProvider
             .FindKnownSourcesAsync(userSources, x => channel.Writer.WriteAsync(x, cancellationToken).AsTask(), cancellationToken)

@@ -10,12 +10,8 @@ public class KnownSourceProvider : IKnownSourceProvider
 {
     public async Task FindKnownSourcesAsync(UserSourceInfo[] userSources, Func<KnownSourceModel, Task> observer, CancellationToken cancellationToken = default)
     {
-        foreach (var source in userSources)
-        {
-            cancellationToken.ThrowIfCancellationRequested();
-            if (Path.Exists(source.Path))
-                await observer(new KnownSourceModel(source.Path, source.Name, KnownSourcePriority.High, KnownSourceRecommendationLevel.Recommended));
-        }
+        foreach (var source in userSources.Where(x => Path.Exists(x.Path)))
+            await observer(new KnownSourceModel(source.Path, source.Name, KnownSourcePriority.High, KnownSourceRecommendationLevel.Recommended));
 
         if (userSources.Length == 0)
         {
@@ -24,10 +20,7 @@ public class KnownSourceProvider : IKnownSourceProvider
         }
 
         foreach (var folder in GetSystemFolders().Where(Directory.Exists))
-        {
-            cancellationToken.ThrowIfCancellationRequested();
             await observer(new KnownSourceModel(folder, "Cartella di sistema", KnownSourcePriority.Low, KnownSourceRecommendationLevel.Undefined));
-        }
     }
 
     private static IEnumerable<string> GetHomeFolders()

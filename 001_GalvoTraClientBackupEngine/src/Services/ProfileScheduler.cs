@@ -24,8 +24,7 @@ public class ProfileScheduler(ProfileStorageService storage, ProfilesManager man
                 try
                 {
                     // A runner that is already backing up ignores the call.
-                    manager.FindRunner(profile.Id)?.RunBackup(
-                        entry.TimeoutHours > 0f ? TimeSpan.FromHours(entry.TimeoutHours.Value) : null);
+                    manager.FindRunner(profile.Id)?.RunBackup(RpcMappers.Map(entry).TimeoutHours);
                 }
                 catch (Exception ex)
                 {
