@@ -1,4 +1,5 @@
 using GalvoTra.Client.BackupEngine.Contracts;
+using GalvoTra.Client.BackupEngine.Models;
 using Xunit;
 
 namespace GalvoTra.Tests;
@@ -65,6 +66,30 @@ public class ResticTests(AgentFixture agent)
         Assert.Contains(nodes, x => x.Name == "keep.txt" && x.Type == "file" && x.Size == "keep.txt".Length);
         Assert.Contains(nodes, x => x.Name == "sub" && x.Type == "dir");
         Assert.DoesNotContain(nodes, x => x.Name == "deep.txt");
+    }
+
+    [Fact]
+    public async Task The_runs_stream_shows_a_profile_created_after_it_opened()
+    {
+        using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        var runs = new List<ProfileRunNotification>();
+        var watch = Task.Run(async () =>
+        {
+            await foreach (var run in agent.Client.WatchProfilesRunsAsync(cts.Token))
+                lock (runs) runs.Add(run);
+        });
+        await Task.Delay(1000);
+
+        var (profile, _, run, _) = await BackedUpAsync();
+        await Task.Delay(500);
+        await cts.CancelAsync();
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => watch);
+
+        Assert.True(run.IsSuccess, run.ErrorMessage);
+        var statuses = runs.Where(x => x.ProfileId == profile.Id).Select(x => x.Status).ToList();
+        Assert.Contains(ProfileStatus.StartingBackup, statuses);
+        Assert.Contains(runs, x => x.ProfileId == profile.Id && x.Status == ProfileStatus.RunningBackup && x.BackupStatus != null);
+        Assert.Equal(ProfileStatus.Idle, statuses.Last());
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using GalvoTra.Client.BackupEngine.Models;
 
 namespace GalvoTra.Client.BackupEngine.Services;
@@ -8,6 +9,7 @@ public class ProfilesManager
     private readonly ProfileStorageService _profileStorageService;
     private readonly object _lockRunners = new();
     private List<ProfileRunner> _runners;
+    private readonly Subject<ProfileRunner> _runnerAdded = new();
 
     public ProfilesManager(ProfileStorageService profileStorageService, IServiceProvider serviceProvider)
     {
@@ -54,17 +56,16 @@ public class ProfilesManager
     }
 
     /// <summary>
-    /// Defer takes the runner list at subscribe time; runners added later are not included in that
-    /// subscription.
+    /// A subscription gets the runners present when it subscribes and every runner added after.
     /// </summary>
-    public IObservable<ProfileRunInfo> RunInfo => Observable.Defer(() =>
+    public IObservable<ProfileRunInfo> RunInfo => Observable.Create<ProfileRunInfo>(observer =>
     {
         lock (_lockRunners)
         {
-            return _runners
-                .Select(x => x.RunInfo)
-                .Merge()
-                .Concat(Observable.Never<ProfileRunInfo>());
+            return _runnerAdded
+                .StartWith(_runners.ToArray())
+                .SelectMany(x => x.RunInfo)
+                .Subscribe(observer);
         }
     });
 
@@ -78,6 +79,7 @@ public class ProfilesManager
         profileRunner.Load(profile);
         _runners.Add(profileRunner);
         profileRunner.OnStatusChanged();
+        _runnerAdded.OnNext(profileRunner);
         return profileRunner;
     }
 
