@@ -76,7 +76,7 @@ public class ResticTests(AgentFixture agent)
         var watch = Task.Run(async () =>
         {
             await foreach (var run in agent.Client.WatchProfilesRunsAsync(cts.Token))
-                lock (runs) runs.Add(run);
+                runs.Add(run);
         });
         await Task.Delay(1000);
 
