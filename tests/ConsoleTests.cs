@@ -25,6 +25,8 @@ public class ConsoleTests(AgentFixture agent)
         {
             Out = new AnsiConsoleOutput(output), Ansi = AnsiSupport.No, Interactive = InteractionSupport.No
         });
+        // Tall enough for the watch table to show every profile that the tests made.
+        AnsiConsole.Console.Profile.Height = 1000;
         try
         {
             var exitCode = await Galvotra().Parse(args).InvokeAsync(new InvocationConfiguration { Output = output, Error = output });
