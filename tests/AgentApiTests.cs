@@ -52,6 +52,15 @@ public class AgentApiTests(AgentFixture agent)
         ids = (await agent.Client.ListProfilesAsync())!.Select(x => x.Id).ToList();
         Assert.Contains(first.Id, ids);
         Assert.DoesNotContain(second.Id, ids);
+
+        // A profiles file that can't be read is left as it is, not replaced by the new profile.
+        var path = Path.Combine(agent.ConfigDir, "profiles.json");
+        var stored = File.ReadAllText(path);
+        File.WriteAllText(path, stored + ",");
+        var refused = await Assert.ThrowsAsync<HttpRequestException>(() => agent.CreateProfileAsync(repository, "/srv/c"));
+        Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
+        Assert.Equal(stored + ",", File.ReadAllText(path));
+        File.WriteAllText(path, stored);
     }
 
     [Fact]

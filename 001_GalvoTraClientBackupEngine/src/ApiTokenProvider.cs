@@ -67,11 +67,17 @@ public sealed class ApiTokenProvider : IApiTokenProvider
         }
         else
         {
-            File.WriteAllText(tokenPath, token, Encoding.UTF8);
+            // A new file is created with mode 0600, so no other user can read it while it is written.
+            using (var writer = new StreamWriter(tokenPath, Encoding.UTF8, new FileStreamOptions
+                   {
+                       Mode = FileMode.Create, Access = FileAccess.Write,
+                       UnixCreateMode = UnixFileMode.UserRead | UnixFileMode.UserWrite
+                   }))
+                writer.Write(token);
             // Restrict permissions to owner read-write only.
             if (OperatingSystem.IsLinux() || OperatingSystem.IsMacOS())
             {
-                // Mode 0600. On other non-Windows systems the file keeps its default mode.
+                // Mode 0600 also for a file that already existed.
                 File.SetUnixFileMode(tokenPath, UnixFileMode.UserRead | UnixFileMode.UserWrite);
             }
         }

@@ -357,7 +357,7 @@ namespace GalvoTra.Client.BackupEngine
                     {
                         foreach (var drive in drives)
                         {
-                            yield return Path.Combine(drive, exclude);
+                            yield return Path.Combine(drive, exclude.TrimStart('\\'));
                         }
                     }
                     else if (exclude.StartsWith("%UserProfile%", StringComparison.OrdinalIgnoreCase))
@@ -365,9 +365,8 @@ namespace GalvoTra.Client.BackupEngine
                         foreach (var userDir in GetAllUsersHomeDirs())
                         {
                             // 13 is the length of "%UserProfile%", so "%UserProfile%\\AppData"
-                            // becomes "<userDir>\\AppData" for each profile. The path remains
-                            // relative after this step.
-                            yield return Path.Combine(userDir, exclude.Substring(13));
+                            // becomes "<userDir>\\AppData" for each profile.
+                            yield return Path.Combine(userDir, exclude.Substring(13).TrimStart('\\'));
                         }
                     }
                     else
@@ -712,7 +711,13 @@ namespace GalvoTra.Client.BackupEngine
             finally
             {
                 subs?.Dispose();
-                CleanUp();
+                // The status is Idle already, so the next run may have started: then the sources
+                // are its own and stay.
+                lock (_lockStatus)
+                {
+                    if (_status == ProfileStatus.Idle)
+                        CleanUp();
+                }
             }
         }
 
@@ -856,7 +861,11 @@ namespace GalvoTra.Client.BackupEngine
             }
             finally
             {
-                CleanUp();
+                lock (_lockStatus)
+                {
+                    if (_status == ProfileStatus.Idle)
+                        CleanUp();
+                }
             }
         }
 

@@ -43,7 +43,7 @@ public class ProfileStorageService
         return Path.Combine(_configDir, "profiles.json");
     }
 
-    public List<ProfileConfig> LoadProfiles()
+    public List<ProfileConfig> LoadProfiles(bool throwIfUnreadable = false)
     {
         var path = GetProfilesPath();
         if (!File.Exists(path))
@@ -51,19 +51,19 @@ public class ProfileStorageService
             return [];
         }
 
-        // A missing, unreadable or malformed file all read as an empty list, so the next save
-        // overwrites it with only the profiles then held.
+        // A missing, unreadable or malformed file all read as an empty list. A save or a removal
+        // asks for the error instead, so neither overwrites profiles that it could not read.
         try
         {
             using var fileStream = File.OpenRead(path);
             return JsonSerializer.Deserialize(fileStream,
                 SourceGenerationContext.Default.ListProfileConfig) ?? [];
         }
-        catch (IOException)
+        catch (IOException) when (!throwIfUnreadable)
         {
             return [];
         }
-        catch (JsonException)
+        catch (JsonException) when (!throwIfUnreadable)
         {
             return [];
         }
@@ -89,7 +89,7 @@ public class ProfileStorageService
         var idx = -1;
         lock (_lockSave)
         {
-            var profiles = LoadProfiles();
+            var profiles = LoadProfiles(throwIfUnreadable: true);
             idx = profiles.FindIndex(x => x.Id == profile.Id);
             if (idx >= 0)
             {
@@ -114,7 +114,7 @@ public class ProfileStorageService
         var idx = -1;
         lock (_lockSave)
         {
-            var profiles = LoadProfiles();
+            var profiles = LoadProfiles(throwIfUnreadable: true);
             idx = profiles.FindIndex(x => x.Id == profile.Id);
             if (idx >= 0)
             {

@@ -30,7 +30,8 @@ internal class WindowsSystemExcludes : IExcludeProvider
         var userWildcard = Path.Combine(systemDrive, "users", "**") + "/";
 
         // systemDrive always ends with a separator, so concatenation gives "C:\pagefile.sys".
-        // ExpandEnvironmentVariables leaves an unset %ALLUSERSAPPDATA% unexpanded in the result.
+        // %ProgramData% is set on every Windows install; ExpandEnvironmentVariables would leave an
+        // unset variable unexpanded in the result.
         return [
             systemDrive + "$RECYCLE.BIN",
             systemDrive + "System Volume Information",
@@ -56,18 +57,18 @@ internal class WindowsSystemExcludes : IExcludeProvider
             userWildcard + "AppData/LocalLow/Microsoft/Internet Explorer/IECompatCache/",
             userWildcard + "AppData/Roaming/Microsoft/Windows/Recent/",
 
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\Microsoft\Windows Defender"),
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\Microsoft\Windows Defender Advanced Threat Protection"),
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\Microsoft\Windows\WER"),
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\Microsoft\Search\Data\Applications\Windows"),
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\Microsoft\RAC"),
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\Microsoft\Network\Downloader"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\Microsoft\Windows Defender"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\Microsoft\Windows Defender Advanced Threat Protection"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\Microsoft\Windows\WER"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\Microsoft\Search\Data\Applications\Windows"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\Microsoft\RAC"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\Microsoft\Network\Downloader"),
 
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\Package Cache"),
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\Packages"),
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\TEMP"),
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\dotnet\workloads"),
-            Environment.ExpandEnvironmentVariables(@"%ALLUSERSAPPDATA%\Microsoft\VisualStudio\Packages")
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\Package Cache"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\Packages"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\TEMP"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\dotnet\workloads"),
+            Environment.ExpandEnvironmentVariables(@"%ProgramData%\Microsoft\VisualStudio\Packages")
         ];
     }
 }
