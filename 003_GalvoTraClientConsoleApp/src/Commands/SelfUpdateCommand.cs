@@ -95,10 +95,10 @@ internal static class SelfUpdateCommand
             // as an upgrade.
             return currentNormalized.Contains('-') && !candidateNormalized.Contains('-');
         }
-        catch (FormatException)
+        catch (Exception e) when (e is FormatException or ArgumentException or OverflowException)
         {
-            // A core that Version.Parse rejects makes any case-insensitive difference count as
-            // newer.
+            // A core that Version.Parse rejects, such as a bare "2", makes any case-insensitive
+            // difference count as newer.
             return !string.Equals(current, candidate, StringComparison.OrdinalIgnoreCase);
         }
     }
