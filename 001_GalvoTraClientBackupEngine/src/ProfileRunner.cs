@@ -711,13 +711,7 @@ namespace GalvoTra.Client.BackupEngine
             finally
             {
                 subs?.Dispose();
-                // The status is Idle already, so the next run may have started: then the sources
-                // are its own and stay.
-                lock (_lockStatus)
-                {
-                    if (_status == ProfileStatus.Idle)
-                        CleanUp();
-                }
+                CleanUp();
             }
         }
 
@@ -861,28 +855,31 @@ namespace GalvoTra.Client.BackupEngine
             }
             finally
             {
-                lock (_lockStatus)
-                {
-                    if (_status == ProfileStatus.Idle)
-                        CleanUp();
-                }
+                CleanUp();
             }
         }
 
         /// <summary>
         /// The fields are cleared before the sources are disposed, so that a concurrent Cancel sees
-        /// null instead of a source that has already been disposed.
+        /// null instead of a source that has already been disposed. A run cleans up after its status
+        /// went back to Idle, so the next run may have started: then the sources are its own and stay.
         /// </summary>
         private void CleanUp()
         {
-            var cts = _cts;
-            var ctsTimeout = _ctsTimeout;
+            lock (_lockStatus)
+            {
+                if (_status != ProfileStatus.Idle)
+                    return;
 
-            _cts = null;
-            _ctsTimeout = null;
+                var cts = _cts;
+                var ctsTimeout = _ctsTimeout;
 
-            ctsTimeout?.Dispose();
-            cts?.Dispose();
+                _cts = null;
+                _ctsTimeout = null;
+
+                ctsTimeout?.Dispose();
+                cts?.Dispose();
+            }
         }
 
         private void SaveLastRun(bool success)
