@@ -75,9 +75,9 @@ public class ProfileStorageService
         // Writing to a temporary file and then replacing the target means readers see either the
         // old or the new file, never a half-written one.
         var pathTemp = path + ".tmp";
-        using (var fileSteam = File.Create(pathTemp))
+        using (var fileStream = File.Create(pathTemp))
         {
-            JsonSerializer.Serialize(fileSteam, profiles,
+            JsonSerializer.Serialize(fileStream, profiles,
                 SourceGenerationContext.Default.ListProfileConfig);
         }
 
