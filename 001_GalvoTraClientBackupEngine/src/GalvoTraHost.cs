@@ -66,8 +66,8 @@ public class GalvoTraHost : IAsyncDisposable
         return _configDir;
     }
 
-    const string pw1 = "<root-ca-pfx-password>";
-    const string pw2 = "<host-pfx-password>";
+    const string RootCaPfxPassword = "<root-ca-pfx-password>";
+    const string HostPfxPassword = "<host-pfx-password>";
 
     public X509Certificate2 LoadRootCA()
     {
@@ -78,10 +78,10 @@ public class GalvoTraHost : IAsyncDisposable
         if (!File.Exists(path))
         {
             var root = TlsUtils.CreateRootCertificate();
-            File.WriteAllBytes(path, root.Export(X509ContentType.Pfx, pw1));
+            File.WriteAllBytes(path, root.Export(X509ContentType.Pfx, RootCaPfxPassword));
             return root;
         }
-        return X509CertificateLoader.LoadPkcs12FromFile(path, pw1, X509KeyStorageFlags.Exportable);
+        return X509CertificateLoader.LoadPkcs12FromFile(path, RootCaPfxPassword, X509KeyStorageFlags.Exportable);
     }
     public X509Certificate2 LoadHostCert()
     {
@@ -123,10 +123,10 @@ public class GalvoTraHost : IAsyncDisposable
             // The certificate from Create carries no private key; Kestrel needs it attached, so it
             // is paired with the RSA key before export.
             using var pfxWithKey = cert.CopyWithPrivateKey(rsa);
-            File.WriteAllBytes(path, pfxWithKey.Export(X509ContentType.Pfx, pw2));
+            File.WriteAllBytes(path, pfxWithKey.Export(X509ContentType.Pfx, HostPfxPassword));
         }
 
-        return X509CertificateLoader.LoadPkcs12FromFile(path, pw2, X509KeyStorageFlags.DefaultKeySet);
+        return X509CertificateLoader.LoadPkcs12FromFile(path, HostPfxPassword, X509KeyStorageFlags.DefaultKeySet);
     }
 
     private HostConfig LoadClientConfig()

@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.Mvc;
 using GalvoTra.Client.BackupEngine.Contracts;
 using GalvoTra.Client.BackupEngine.Models;
+using GalvoTra.Client.BackupEngine.Services;
 
 namespace GalvoTra.Client.BackupEngine;
 
@@ -15,32 +16,32 @@ public static class HostEndpointExtensions
         var profiles = app.MapGroup("/api");
 
         profiles.MapGet("/profiles",
-                (GalvoTra.Client.BackupEngine.Services.HostService svc) => svc.ListProfiles())
+                (HostService svc) => svc.ListProfiles())
             .WithName("ListProfiles")
             .AllowAnonymous();
 
         profiles.MapGet("/profiles/{id}",
-                (string id, GalvoTra.Client.BackupEngine.Services.HostService svc) => svc.GetProfile(id))
+                (string id, HostService svc) => svc.GetProfile(id))
             .WithName("GetProfile")
             .AllowAnonymous();
 
         profiles.MapPost("/profiles",
-                (CreateProfileRequest request, GalvoTra.Client.BackupEngine.Services.HostService svc) =>
+                (CreateProfileRequest request, HostService svc) =>
                     svc.CreateProfile(request))
             .WithName("CreateProfile");
 
         profiles.MapPatch("/profiles/{id}",
-                (string id, PatchProfileRequest request, GalvoTra.Client.BackupEngine.Services.HostService svc) =>
+                (string id, PatchProfileRequest request, HostService svc) =>
                     svc.PatchProfile(id, request))
             .WithName("PatchProfile");
 
         profiles.MapPost("/profiles/{id}/reconnect",
-                (string id, ReconnectProfileRequest request, GalvoTra.Client.BackupEngine.Services.HostService svc) =>
+                (string id, ReconnectProfileRequest request, HostService svc) =>
                     svc.ReconnectProfile(id, request))
             .WithName("ReconnectProfile");
 
         profiles.MapDelete("/profiles/{id}",
-                (string id, GalvoTra.Client.BackupEngine.Services.HostService svc) =>
+                (string id, HostService svc) =>
                 {
                     svc.DeleteProfile(id);
                     return Results.NoContent();
@@ -48,7 +49,7 @@ public static class HostEndpointExtensions
             .WithName("DeleteProfile");
 
         profiles.MapPost("/profiles/{id}/run",
-                (string id, GalvoTra.Client.BackupEngine.Services.HostService svc) =>
+                (string id, HostService svc) =>
                 {
                     svc.RunProfile(id);
                     return Results.NoContent();
@@ -56,7 +57,7 @@ public static class HostEndpointExtensions
             .WithName("RunProfile");
 
         profiles.MapPost("/profiles/{id}/stop",
-                (string id, GalvoTra.Client.BackupEngine.Services.HostService svc) =>
+                (string id, HostService svc) =>
                 {
                     svc.StopProfile(id);
                     return Results.NoContent();
@@ -64,7 +65,7 @@ public static class HostEndpointExtensions
             .WithName("StopProfile");
 
         profiles.MapPost("/profiles/{id}/restore",
-                (string id, RunRestoreRequest request, GalvoTra.Client.BackupEngine.Services.HostService svc) =>
+                (string id, RunRestoreRequest request, HostService svc) =>
                 {
                     svc.RestoreProfile(id, request);
                     return Results.NoContent();
@@ -73,7 +74,7 @@ public static class HostEndpointExtensions
 
         profiles.MapGet("/profiles/{id}/find",
                 (string id, string term, [FromQuery] string[]? snapshots,
-                    GalvoTra.Client.BackupEngine.Services.HostService svc, CancellationToken ct) =>
+                    HostService svc, CancellationToken ct) =>
                 {
                     var request = new FindFilesRequest(term,
                         snapshots is null ? null : snapshots.ToList());
@@ -85,7 +86,7 @@ public static class HostEndpointExtensions
 
         profiles.MapGet("/profiles/{id}/browse",
                 (string id, string? path, string? snapshot,
-                    GalvoTra.Client.BackupEngine.Services.HostService svc, CancellationToken ct) =>
+                    HostService svc, CancellationToken ct) =>
                 {
                     var request = new BrowseFilesRequest(path, snapshot);
                     return Results.Extensions.ServerSentEvents(svc.BrowseFiles(id, request, ct),
@@ -95,7 +96,7 @@ public static class HostEndpointExtensions
             .AllowAnonymous();
 
         profiles.MapPost("/known-sources/stream",
-                (KnownSourcesRequest request, GalvoTra.Client.BackupEngine.Services.HostService svc, CancellationToken ct) =>
+                (KnownSourcesRequest request, HostService svc, CancellationToken ct) =>
                     Results.Extensions.ServerSentEvents(svc.StreamKnownSources(request, ct),
                         BackupEngineJsonContext.Default.KnownSourceDto, ct))
             .WithName("StreamKnownSources")
@@ -103,14 +104,14 @@ public static class HostEndpointExtensions
 
         var events = app.MapGroup("/events");
         events.MapGet("/profiles-changes",
-                (GalvoTra.Client.BackupEngine.Services.HostService svc, CancellationToken ct) =>
+                (HostService svc, CancellationToken ct) =>
                     Results.Extensions.ServerSentEvents(svc.WatchProfilesChanges(ct),
                         BackupEngineJsonContext.Default.ProfileChangeNotification, ct))
             .WithName("WatchProfilesChanges")
             .AllowAnonymous();
 
         events.MapGet("/profiles-runs",
-                (GalvoTra.Client.BackupEngine.Services.HostService svc, CancellationToken ct) =>
+                (HostService svc, CancellationToken ct) =>
                     Results.Extensions.ServerSentEvents(svc.WatchProfilesRuns(ct),
                         BackupEngineJsonContext.Default.ProfileRunNotification, ct))
             .WithName("WatchProfilesRuns")

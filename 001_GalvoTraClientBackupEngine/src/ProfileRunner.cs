@@ -166,7 +166,7 @@ namespace GalvoTra.Client.BackupEngine
 
             // A random file name is added so that two runs of the same profile never share an
             // exclude file.
-            string excludeFilePath = Path.Combine(System.IO.Path.GetTempPath(), "GalvoTra-excludes-" + ProfileId + System.IO.Path.GetRandomFileName() + ".txt");
+            string excludeFilePath = Path.Combine(Path.GetTempPath(), "GalvoTra-excludes-" + ProfileId + Path.GetRandomFileName() + ".txt");
 
             var cfg = _config;
             var all = new List<string>();

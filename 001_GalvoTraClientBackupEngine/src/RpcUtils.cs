@@ -83,17 +83,12 @@ internal static class RpcMappers
     /// BackupMessage and RestoreMessage each hold either a summary or a status model, so at most
     /// one of each pair is set and the other stays null.
     /// </summary>
-    internal static ProfileRunNotification Map(ProfileRunInfo info) {
-        string profileId = info.ProfileId;
-        ProfileStatus status = info.Status;
-        string? message = info.Message;
-        string? lastErrorMessage = info.LastErrorMessage;
-        BackupSummaryDto? backupSummary = info.BackupMessage is BackupSummaryModel bsm ? Map(bsm) : null;
-        BackupStatusDto? backupStatus = info.BackupMessage is BackupStatusModel bst ? Map(bst, info.IsBackupPercentReliable) : null;
-        RestoreSummaryDto? restoreSummary = info.RestoreMessage is RestoreSummaryModel rsm ? Map(rsm) : null;
-        RestoreStatusDto? restoreStatus = info.RestoreMessage is RestoreStatusModel rst ? Map(rst) : null;
-        return new(profileId, status, message, lastErrorMessage, backupSummary, backupStatus, restoreSummary, restoreStatus);
-    }
+    internal static ProfileRunNotification Map(ProfileRunInfo info) =>
+        new(info.ProfileId, info.Status, info.Message, info.LastErrorMessage,
+            info.BackupMessage is BackupSummaryModel bsm ? Map(bsm) : null,
+            info.BackupMessage is BackupStatusModel bst ? Map(bst, info.IsBackupPercentReliable) : null,
+            info.RestoreMessage is RestoreSummaryModel rsm ? Map(rsm) : null,
+            info.RestoreMessage is RestoreStatusModel rst ? Map(rst) : null);
 
     /// <summary>
     /// PercentDone is passed on only when marked reliable; otherwise the client gets null and must

@@ -268,8 +268,8 @@ public sealed class AgentHttpClient : IDisposable
     /// </summary>
     public async Task ConnectCheckAsync(CancellationToken cancellationToken = default)
     {
-        using var _ = await _httpClient.GetAsync("api/profiles", cancellationToken);
-        _.EnsureSuccessStatusCode();
+        using var response = await _httpClient.GetAsync("api/profiles", cancellationToken);
+        response.EnsureSuccessStatusCode();
     }
 
     private async IAsyncEnumerable<T> ReadServerSentEventsAsync<T>(
