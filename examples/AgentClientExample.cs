@@ -1,7 +1,7 @@
 // Example: drives the agent through AgentHttpClient, reading cc.json as galvotra does.
 // Run, with the agent started and a repository made by `restic init`:
 //   RESTIC_PASSWORD=secret dotnet run examples/AgentClientExample.cs -- <folder> <repository> <restore target>
-#:project ../001_GalvoTraClientBackupEngine/GalvoTra.Client.BackupEngine.csproj
+#:project ../GalvoTra.Client.BackupEngine/GalvoTra.Client.BackupEngine.csproj
 #:property PublishAot=false
 using System.Text.Json;
 using GalvoTra.Client.BackupEngine;
